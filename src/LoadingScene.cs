@@ -1,0 +1,14 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class LoadingScene : MonoBehaviour {
+
+	// Use this for initialization
+	IEnumerator Start () {
+        // This loads the scene after this one. Gameplay scenes rely on that order when they reload
+        // with loadedLevel - 1.
+        AsyncOperation async = Application.LoadLevelAsync(Application.loadedLevel + 1);
+        yield return async;
+	}
+}
