@@ -375,13 +375,13 @@ public class GameManager : MonoBehaviour {
 
 
 
-        // This block runs for every panel index, including pause and completion.
-        if (TimeSystem.is_time_up)
+        // Only the failure panel shows the time-up or crash message and reports a failure.
+        if (index == 2 && TimeSystem.is_time_up)
         {
             game_over[0].SetActive(true);
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, "Level", LevelSelection.current_level.ToString(), 0);
         }
-        else
+        else if (index == 2)
         {
             game_over[1].SetActive(true);
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Fail, "Level", LevelSelection.current_level.ToString(), 0);

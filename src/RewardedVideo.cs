@@ -16,6 +16,8 @@ public class RewardedVideo : MonoBehaviour
 
     public void showRewardedVideo()
     {
+        if (PluginsInitialization.isPluginInitialized)
+            ConsoliAds.Instance.ShowRewardedVideo(index);
     }
 
     public void GiveReward()
