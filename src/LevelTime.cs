@@ -27,7 +27,7 @@ public class LevelTime : MonoBehaviour {
         int minutes = (int)(time / 60f);
         int seconds = (int)(time % 60);
 
-        timeFormat = string.Format("{0:0 0 } : {1:0 0}", minutes, seconds);
+        timeFormat = string.Format("{0:00} : {1:00}", minutes, seconds);
 
         time_text[0].text = string.Empty + timeFormat;
         time_text[1].text = string.Empty + timeFormat;

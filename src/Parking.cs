@@ -58,8 +58,11 @@ public class Parking : MonoBehaviour {
 
     public void ActiveNextParking()
     {
-        // This spot is destroyed after enabling the next one, so it cannot fire again.
-        next_parking.SetActive(true);
+        // This spot is destroyed after enabling the next one, if any, so it cannot fire again.
+        if (next_parking != null)
+        {
+            next_parking.SetActive(true);
+        }
         Destroy(gameObject);
     }
 }

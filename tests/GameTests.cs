@@ -241,7 +241,7 @@ public class GameTests
         Play("touch Back Back");
         Assert.True(Shown("Complete") && !Shown("Controls") && Parking.game_complete);
         Assert.Equal(1, PlayerPrefs.GetInt("LevelNumber"));
-        Assert.Equal("0 0  : 0 2", GameObject.Find("Time").GetComponent<Text>().text);
+        Assert.Equal("00 : 02", GameObject.Find("Time").GetComponent<Text>().text);
         Assert.Equal(new[] { "GameAnalytics Start Level 0", "GameAnalytics Complete Level 0" }, Lines("GameAnalytics"));
 
         PlayerPrefs.SetInt("LevelNumber", 5);
