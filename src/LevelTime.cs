@@ -29,7 +29,7 @@ public class LevelTime : MonoBehaviour {
 
         timeFormat = string.Format("{0:00} : {1:00}", minutes, seconds);
 
-        time_text[0].text = string.Empty + timeFormat;
-        time_text[1].text = string.Empty + timeFormat;
+        time_text[0].text = timeFormat;
+        time_text[1].text = timeFormat;
     }
 }
