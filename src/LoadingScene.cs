@@ -8,7 +8,6 @@ public class LoadingScene : MonoBehaviour {
 	IEnumerator Start () {
         // This loads the scene after this one. Gameplay scenes rely on that order when they reload
         // with loadedLevel - 1.
-        AsyncOperation async = Application.LoadLevelAsync(Application.loadedLevel + 1);
-        yield return async;
+        yield return Application.LoadLevelAsync(Application.loadedLevel + 1);
 	}
 }
